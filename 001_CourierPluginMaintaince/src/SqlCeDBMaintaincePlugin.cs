@@ -120,8 +120,8 @@ namespace CourierPluginMaintaince
                     engine.Repair("Data Source = courier6.sdf", RepairOption.RecoverAllOrFail);
                     gui.showMessage("База данных успешно восстановлена!");
                 } catch (Exception ex) {
-                    // The lossy repair runs only when this dialog returns false.
-                    if (!gui.showErrorDlg("Ошибка восстановления базы данных: " + ex.Message + "\r\nПроизвести восстановление БД с возможной потерей/порчей данных?")) {
+                    // The lossy repair runs when the user answers Yes.
+                    if (gui.showErrorDlg("Ошибка восстановления базы данных: " + ex.Message + "\r\nПроизвести восстановление БД с возможной потерей/порчей данных?")) {
                         try {
                             engine.Repair("Data Source = courier6.sdf", RepairOption.RecoverAllPossibleRows);
                             gui.showMessage("База данных восстановлена (возможна незначительная потеря данных)!");
