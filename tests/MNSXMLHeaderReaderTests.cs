@@ -11,12 +11,12 @@ namespace Courier.Tests
 	/// <summary>Reading a report's header (MNSXMLHeaderReader) with the formats from formats.txt.</summary>
 	public class MNSXMLHeaderReaderTests
 	{
-		private static byte[] Xml(string body)
+		internal static byte[] Xml(string body)
 		{
 			return Encoding.GetEncoding(1251).GetBytes("<?xml version=\"1.0\" encoding=\"windows-1251\"?>\r\n" + body);
 		}
 
-		private static string Version5Report(string knd)
+		internal static string Version5Report(string knd)
 		{
 			return "<Файл ИдФайл=\"NO_NDS_7701_7701_7701234567770101001_20230420_1\" ВерсФорм=\"5.08\">\r\n" +
 				"<Документ КНД=\"" + knd + "\" ДатаДок=\"20.04.2023\" Период=\"21\" ОтчетГод=\"2023\" НомКорр=\"0\" КодНО=\"7701\">\r\n" +

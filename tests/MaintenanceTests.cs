@@ -40,11 +40,12 @@ namespace Courier.Tests
             Assert.True(run("VERIFY", true));
             Assert.Equal("Проверка базы данных успешно завершена! Ошибок не обнаружено!", gui.messages.Last());
 
+            int formsOpen = Application.OpenForms.Count;
             File.Delete("backup/courier6.sdf");
             Assert.True(run("BACKUP", true, false));
             Assert.True(File.Exists("backup/courier6.sdf"));
-            Assert.Equal(1, gui.formsOpenAtMessage);
-            Assert.Equal(0, Application.OpenForms.Count);
+            Assert.Equal(formsOpen + 1, gui.formsOpenAtMessage);
+            Assert.Equal(formsOpen, Application.OpenForms.Count);
             Assert.True(run("COMPACT", true, false));
             Assert.Equal("База данных успешно оптимизирована!", gui.messages.Last());
             Assert.True(run("REPAIR", true));

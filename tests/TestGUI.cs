@@ -15,6 +15,7 @@ namespace Courier.Tests
         public List<string> messages = new List<string>();
         public Queue<bool> answers = new Queue<bool>();
         public string fileToOpen, fileToSave, openedUrl;
+        public string[] filesToOpen;
         public int formsOpenAtMessage;
 
         /// <summary>A fresh engine on a new database in the output folder, and this window.</summary>
@@ -39,6 +40,7 @@ namespace Courier.Tests
         public override bool showConfirmDlg(string msg) { return answer(msg); }
         public override bool showErrorDlg(string msg) { return answer(msg); }
         public override string showOpenFileDlg(string title, string filter) { return fileToOpen; }
+        public override string[] showOpenFilesDlg(string title, string filter) { return filesToOpen; }
         public override string showSaveFileDlg(string title, string filter, string fileName) { return fileToSave; }
         public override void openUrl(string url) { openedUrl = url; }
 

@@ -76,10 +76,23 @@ namespace Courier.NET.GUI
         /// <summary>The chosen file, or null when cancelled.</summary>
         public virtual string showOpenFileDlg(string title, string filter)
         {
+            string[] files = openFiles(title, filter, false);
+            return files == null ? null : files[0];
+        }
+
+        /// <summary>The chosen files, or null when cancelled.</summary>
+        public virtual string[] showOpenFilesDlg(string title, string filter)
+        {
+            return openFiles(title, filter, true);
+        }
+
+        string[] openFiles(string title, string filter, bool multiselect)
+        {
             OpenFileDialog dlg = new OpenFileDialog();
             dlg.Title = title;
             dlg.Filter = filter;
-            return dlg.ShowDialog() == DialogResult.OK ? dlg.FileName : null;
+            dlg.Multiselect = multiselect;
+            return dlg.ShowDialog() == DialogResult.OK ? dlg.FileNames : null;
         }
 
         /// <summary>The chosen file, or null when cancelled.</summary>
