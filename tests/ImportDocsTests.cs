@@ -15,7 +15,7 @@ namespace Courier.Tests
         string report(string name, string body)
         {
             string path = Path.Combine(Path.GetTempPath(), name);
-            File.WriteAllBytes(path, MNSXMLHeaderReaderTests.Xml(body));
+            File.WriteAllBytes(path, MNSXMLHeaderReaderTests.xml(body));
             return path;
         }
 
@@ -35,7 +35,7 @@ namespace Courier.Tests
         [Fact]
         public void theReadReportsAreListedAndStored()
         {
-            string report5 = MNSXMLHeaderReaderTests.Version5Report("1151001");
+            string report5 = MNSXMLHeaderReaderTests.version5Report("1151001");
             ListView list = addAndImport(report("a.xml", report5), report("b.xml", report5.Replace("НомКорр=\"0\"", "НомКорр=\"1\"")));
             Assert.Equal(new[] { "a.xml", "1151001", "7701234567", "770101001", "21", "2023", "0" },
                 list.Items[0].SubItems.Cast<ListViewItem.ListViewSubItem>().Select(s => s.Text));

@@ -11,12 +11,12 @@ namespace Courier.Tests
 	/// <summary>Reading a report's header (MNSXMLHeaderReader) with the formats from formats.txt.</summary>
 	public class MNSXMLHeaderReaderTests
 	{
-		internal static byte[] Xml(string body)
+		internal static byte[] xml(string body)
 		{
 			return Encoding.GetEncoding(1251).GetBytes("<?xml version=\"1.0\" encoding=\"windows-1251\"?>\r\n" + body);
 		}
 
-		internal static string Version5Report(string knd)
+		internal static string version5Report(string knd)
 		{
 			return "<Файл ИдФайл=\"NO_NDS_7701_7701_7701234567770101001_20230420_1\" ВерсФорм=\"5.08\">\r\n" +
 				"<Документ КНД=\"" + knd + "\" ДатаДок=\"20.04.2023\" Период=\"21\" ОтчетГод=\"2023\" НомКорр=\"0\" КодНО=\"7701\">\r\n" +
@@ -25,18 +25,18 @@ namespace Courier.Tests
 				"<НДС/></Документ></Файл>";
 		}
 
-		private static java.util.Date Day(string ddMMyyyy)
+		private static java.util.Date day(string ddMMyyyy)
 		{
 			return new java.text.SimpleDateFormat("dd.MM.yyyy").parse(ddMMyyyy);
 		}
 
 		[Fact]
-		public void ReadsVersion5ReportFromFile()
+		public void readsVersion5ReportFromFile()
 		{
 			string path = Path.GetTempFileName();
 			try
 			{
-				File.WriteAllBytes(path, Xml(Version5Report("1151001")));
+				File.WriteAllBytes(path, xml(version5Report("1151001")));
 				var reader = new MNSXMLHeaderReader(new MNSFormatCache());
 				Assert.True(reader.parseHeaders(new java.io.File(path)), reader.getErrorMsg());
 				Assert.Equal("1151001", reader.getKnd());
@@ -58,15 +58,15 @@ namespace Courier.Tests
 		}
 
 		[Fact]
-		public void FailsWithoutSchemaOrOnMalformedXml()
+		public void failsWithoutSchemaOrOnMalformedXml()
 		{
 			var reader = new MNSXMLHeaderReader(new MNSFormatCache());
-			Assert.False(reader.parseHeaders(Xml(Version5Report("1152017"))));
+			Assert.False(reader.parseHeaders(xml(version5Report("1152017"))));
 			// The reader wraps what guessSchemaName throws with the name of the element.
 			Assert.StartsWith("Ошибка при разборе реквизита (открытие тэга) Документ: Не удалось найти схему для документа КНД 1152017 и периодом отчетности с 01.01.2023 по 31.03.2023", reader.getErrorMsg());
 
 			reader = new MNSXMLHeaderReader(new MNSFormatCache());
-			Assert.False(reader.parseHeaders(Xml("<Файл ВерсФорм=\"5.08\"><Документ КНД=1151001></Документ></Файл>")));
+			Assert.False(reader.parseHeaders(xml("<Файл ВерсФорм=\"5.08\"><Документ КНД=1151001></Документ></Файл>")));
 			Assert.False(string.IsNullOrEmpty(reader.getErrorMsg()));
 			Assert.NotEqual(MNSXMLHeaderReader.STOPPED_OK, reader.getErrorMsg());
 		}
@@ -75,7 +75,7 @@ namespace Courier.Tests
 		[InlineData(2, 3, "01.04.2023", "30.06.2023")]
 		[InlineData(1, 6, "01.01.2023", "30.06.2023")]
 		[InlineData(1, 12, "01.01.2023", "31.12.2023")]
-		public void PeriodBounds(int num, int type, string start, string end)
+		public void periodBounds(int num, int type, string start, string end)
 		{
 			var format = new java.text.SimpleDateFormat("dd.MM.yyyy");
 			Assert.Equal(start, format.format(MNSPeriodHelper.getPeriodStart(num, type, 2023)));
@@ -86,9 +86,9 @@ namespace Courier.Tests
 		[InlineData("01.07.2021", "30.09.2021", "5.07")]
 		[InlineData("01.01.2023", "31.03.2023", "5.08")]
 		[InlineData("01.10.2021", "31.03.2022", null)]
-		public void FindsFormatValidOverWholePeriod(string start, string end, string version)
+		public void findsFormatValidOverWholePeriod(string start, string end, string version)
 		{
-			java.util.List list = new MNSFormatCache().findSuitableFormatVersionForPeriod("1151001", Day(start), Day(end));
+			java.util.List list = new MNSFormatCache().findSuitableFormatVersionForPeriod("1151001", day(start), day(end));
 			Assert.Equal(version == null ? 0 : 1, list.size());
 			if (version != null)
 			{
@@ -99,10 +99,10 @@ namespace Courier.Tests
 		[Theory]
 		[InlineData("4.02", "NO_NDS_4_02.xsd")]
 		[InlineData("4.10", null)]
-		public void Version4TakesSchemaOfItsVersion(string version, string schema)
+		public void version4TakesSchemaOfItsVersion(string version, string schema)
 		{
 			var reader = new MNSXMLHeaderReader(new MNSFormatCache());
-			bool ok = reader.parseHeaders(Xml("<Файл ИдФайл=\"1\" ВерсФорм=\"" + version + "\"><Документ КНД=\"1151001\" ВидДок=\"1\">" +
+			bool ok = reader.parseHeaders(xml("<Файл ИдФайл=\"1\" ВерсФорм=\"" + version + "\"><Документ КНД=\"1151001\" ВидДок=\"1\">" +
 				"<ОписПерСвед/><Подписант/></Документ></Файл>"));
 			Assert.Equal(schema != null, ok);
 			if (ok)
