@@ -158,11 +158,9 @@ namespace System.Data.SqlServerCe
             }
             catch
             {
-                SqliteConnection.ClearAllPools();
                 File.Delete(rebuilt);
                 throw;
             }
-            SqliteConnection.ClearAllPools();
             File.Copy(rebuilt, source, true);
             File.Delete(rebuilt);
         }
