@@ -36,9 +36,11 @@ namespace Courier.Tests
         public void theReadReportsAreListedAndStored()
         {
             string report5 = MNSXMLHeaderReaderTests.version5Report("1151001");
-            ListView list = addAndImport(report("a.xml", report5), report("b.xml", report5.Replace("НомКорр=\"0\"", "НомКорр=\"1\"")));
+            ListView list = addAndImport(report("a.xml", report5), report("b.xml", report5.Replace("НомКорр=\"0\"", "НомКорр=\"1\"").Replace(" ИННЮЛ=\"7701234567\"", "")));
             Assert.Equal(new[] { "a.xml", "1151001", "7701234567", "770101001", "21", "2023", "0" },
                 list.Items[0].SubItems.Cast<ListViewItem.ListViewSubItem>().Select(s => s.Text));
+            Assert.Equal(new[] { "b.xml", "1151001", "", "770101001", "21", "2023", "1" },
+                list.Items[1].SubItems.Cast<ListViewItem.ListViewSubItem>().Select(s => s.Text));
             Assert.Equal("Импортировано документов: 2", gui.messages.Single());
             Assert.Equal("1", docs()[1]["CORR_NUM"]);
             Assert.Equal(File.ReadAllBytes(Path.Combine(Path.GetTempPath(), "b.xml")), docs()[1]["CONTENT"]);

@@ -58,6 +58,21 @@ namespace Courier.Tests
 		}
 
 		[Fact]
+		public void aReaderReadsEachReportAnew()
+		{
+			var reader = new MNSXMLHeaderReader(new MNSFormatCache());
+			Assert.True(reader.parseHeaders(xml(version5Report("1151001"))), reader.getErrorMsg());
+			// A payer without an INN, signed by the payer himself.
+			Assert.True(reader.parseHeaders(xml("<Файл ВерсФорм=\"5.07\"><Документ КНД=\"1151001\" Период=\"24\" ОтчетГод=\"2021\">" +
+				"<СвНП><НПФЛ><ФИОФЛ Фамилия=\"Петров\" Имя=\"Пётр\"/></НПФЛ></СвНП><Подписант ДокПредст=\"1\"/><НДС/></Документ></Файл>")), reader.getErrorMsg());
+			Assert.Equal("Петров Пётр", reader.getTaxpayerName());
+			Assert.Null(reader.getTaxpayerINN());
+			Assert.Equal("24", reader.getPeriodCode());
+			Assert.Equal("", reader.getCorrNum());
+			Assert.Equal("NO_NDS_5_07.xsd", reader.getDefaultSchemaFileName());
+		}
+
+		[Fact]
 		public void failsWithoutSchemaOrOnMalformedXml()
 		{
 			var reader = new MNSXMLHeaderReader(new MNSFormatCache());

@@ -62,8 +62,9 @@ namespace Courier.Tests
             Assert.Equal(new[] { "Исполнение скрипта прекращено из-за ошибки!" }, gui.messages);
 
             ((ToolStripButton)button("ignoreErrorsBtn")).Checked = true;
-            Assert.Contains("ОШИБКА", runScript("INSERT INTO NOPE VALUES (1)"));
+            Assert.Contains("ОШИБКА", runScript("INSERT INTO NOPE VALUES (1); INSERT INTO T VALUES (2)"));
             Assert.Single(gui.messages);
+            Assert.Equal(1L, DBHelper.executeQuery("SELECT COUNT(*) AS N FROM T")[0]["N"]);
         }
     }
 }

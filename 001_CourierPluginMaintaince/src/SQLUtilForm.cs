@@ -394,7 +394,7 @@ namespace CourierPluginMaintaince
       InitializeComponent(); 
       // Icon lookups and database access are skipped in the designer, where the engine is not
       // available.
-      if (this.DesignMode) return;
+      if (System.ComponentModel.LicenseManager.UsageMode == System.ComponentModel.LicenseUsageMode.Designtime) return;
 
       openSQLBtn.Image = (Image)GenericArmGUI.iconsCache.getIcon("fileopen.png", 16);
       saveSQLBtn.Image = (Image)GenericArmGUI.iconsCache.getIcon("filesave.png", 16);
@@ -506,7 +506,7 @@ namespace CourierPluginMaintaince
       foreach (SqlError se in e.Errors)
       {
         addLogText(se.Source + ": код " + se.Number + " стр." + se.LineNumber + ":" + se.Message + "(" + se.Procedure + ")", Color.Maroon);
-        RennefenLogger.warn(e.Source + ": " + e.Message);
+        RennefenLogger.warn(se.Source + ": код " + se.Number + " стр." + se.LineNumber + ":" + se.Message + "(" + se.Procedure + ")");
       }
       Application.DoEvents();
     }
@@ -641,10 +641,11 @@ namespace CourierPluginMaintaince
     private void runUpdateScript(string sql)
     {
       tabControl1.SelectedIndex = 0;
+      DbCommand cmd = null;
       try
       {
         DbConnection conn = CourierEngine.Instance.getDBConnection();
-        DbCommand cmd = conn.CreateCommand();
+        cmd = conn.CreateCommand();
 
         addLogText("=======Исполнение скрипта=======", Color.Green);
         RennefenLogger.info("=======Исполнение скрипта=======");
@@ -661,10 +662,17 @@ namespace CourierPluginMaintaince
           logBox.Text += stmt + "\r\n";
           RennefenLogger.info(stmt);
           
-          // The first failing statement throws out of the loop, so later statements never run,
-          // whether or not errors are ignored; the ignore option only suppresses the message box
-          // below.
-          cmd.ExecuteNonQuery();
+          // With errors ignored a failing statement is logged and the script goes on; otherwise
+          // the first failing statement throws out of the loop and later statements never run.
+          try
+          {
+            cmd.ExecuteNonQuery();
+          }
+          catch (Exception ex) when (ignoreErrorsBtn.Checked)
+          {
+            addLogText("ОШИБКА: " + ex.Message, Color.Red);
+            RennefenLogger.error(ex.Message);
+          }
         }
         addLogText("Успешно", Color.Green);
         RennefenLogger.info("Успешно");
@@ -678,6 +686,10 @@ namespace CourierPluginMaintaince
           RennefenLogger.warn("Исполнение скрипта прекращено из-за ошибки!");
           GenericArmGUI.getInstance().showMessage("Исполнение скрипта прекращено из-за ошибки!");
         }
+      }
+      finally
+      {
+        if (cmd != null) cmd.Dispose();
       }
     }
 

@@ -93,8 +93,8 @@ namespace CourierPluginMaintaince
                 CourierGUI.showProgressForm("Сжатие и оптимизация БД...", -1);            
                 SqlCeEngine engine = new SqlCeEngine("Data Source = courier6.sdf");                
                 
-                // Compacts in place: the destination is the same file as the source.
-                engine.Compact("Data Source = courier6.sdf");
+                // Compacts in place: with no destination the compacted file replaces the source.
+                engine.Compact(null);
                 
                 CourierGUI.hideProgressForm();
                 

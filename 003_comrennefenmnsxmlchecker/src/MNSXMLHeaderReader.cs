@@ -113,8 +113,26 @@ namespace com.rennefen.mns.xmlchecker
 			try
 			{
 				// The same parser instance is reused for every call, so it is reset before each
-				// parse. The Synchronized attribute keeps concurrent calls from sharing its state.
+				// parse, and so is what the previous parse read (the root element sets the rest anew).
+				// The Synchronized attribute keeps concurrent calls from sharing this state.
 				this.saxParser.reset();
+				this.rootElement = null;
+				this.defaultSchemaFileName = null;
+				this.fileDate = null;
+				this.docTypeInfo = "";
+				this.knd = "";
+				this.taxcode = "";
+				this.periodCode = "";
+				this.periodYear = "";
+				this.corrNum = "";
+				this.inn = "";
+				this.kpp = "";
+				this.payerName = "";
+				this.signerFIO = "";
+				this.docPredst = "";
+				this.stopTag = "Файл";
+				this.currentDoc = null;
+				this.errorMsg = null;
 				this.saxParser.parse(inputStream, this);
 			}
 			catch (Exception ex)
@@ -231,8 +249,8 @@ namespace com.rennefen.mns.xmlchecker
 			try
 			{
 				this.valueBuilder.setLength(0);
-				// The first element seen is the root. rootElement is never reset, so only the
-				// first parse on an instance goes through this branch.
+				// The first element seen is the root; parseHeaders clears rootElement before each
+				// parse.
 				if (this.rootElement == null)
 				{
 					this.rootElement = sName;
@@ -469,7 +487,7 @@ namespace com.rennefen.mns.xmlchecker
 					// When ДокПредст is "1" and the INN has 12 digits, the signer is taken to be
 					// the payer, so the payer name is copied to signerFIO. A following ФИО
 					// element, if any, overwrites it.
-					if (this.docPredst.Equals("1") && this.inn.Length == 12)
+					if (this.docPredst.Equals("1") && this.inn != null && this.inn.Length == 12)
 					{
 						this.signerFIO = this.payerName;
 					}

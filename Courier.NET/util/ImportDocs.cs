@@ -49,8 +49,8 @@ namespace Courier.NET.util
         }
 
         /// <summary>
-        /// Reads the header of each chosen file with a reader of its own (a reader never resets its
-        /// root); a file that fails shows the reader's message and keeps no reader.
+        /// Reads the header of each chosen file with a reader of its own, kept for the import; a file
+        /// that fails shows the reader's message and keeps no reader.
         /// </summary>
         void addFiles()
         {
@@ -64,8 +64,9 @@ namespace Courier.NET.util
                 if (reader.parseHeaders(new java.io.File(file)))
                 {
                     item.Tag = reader;
-                    item.SubItems.AddRange(new[] { reader.getKnd(), reader.getTaxpayerINN(), reader.getTaxpayerKPP(),
-                        reader.getPeriodCode(), reader.getPeriodYear(), reader.getCorrNum() });
+                    // AddRange skips nulls, so a value the file lacks is listed as "" to keep its column.
+                    item.SubItems.AddRange(Array.ConvertAll(new[] { reader.getKnd(), reader.getTaxpayerINN(), reader.getTaxpayerKPP(),
+                        reader.getPeriodCode(), reader.getPeriodYear(), reader.getCorrNum() }, value => value ?? ""));
                 }
                 else
                     item.SubItems.Add(reader.getErrorMsg());

@@ -75,6 +75,7 @@ namespace System.Data.SqlServerCe
         protected override DbDataReader ExecuteDbDataReader(CommandBehavior behavior) { return translated().ExecuteReader(behavior); }
         public override int ExecuteNonQuery() { return translated().ExecuteNonQuery(); }
         public override object ExecuteScalar() { return translated().ExecuteScalar(); }
+        protected override void Dispose(bool disposing) { if (disposing) inner.Dispose(); base.Dispose(disposing); }
     }
 
     public class SqlCeDataAdapter : DbDataAdapter
@@ -112,15 +113,19 @@ namespace System.Data.SqlServerCe
             }
         }
 
-        /// <summary>VACUUM in place when the destination is the source, else into the destination file.</summary>
+        /// <summary>
+        /// VACUUM in place when no destination is given, else into the destination file, which must not
+        /// exist yet (the source itself included).
+        /// </summary>
         public void Compact(string destConnectionString)
         {
-            string dest = destConnectionString == null ? null : Path.GetFullPath(file(destConnectionString));
+            string dest = destConnectionString == null ? null : file(destConnectionString);
+            if (File.Exists(dest)) throw new IOException("The database file already exists: " + dest);
             using (SqliteConnection conn = new SqliteConnection(connectionString))
             {
                 conn.Open();
                 SqliteCommand cmd = new SqliteCommand("VACUUM", conn);
-                if (dest != null && dest != Path.GetFullPath(file(connectionString)))
+                if (dest != null)
                 {
                     cmd.CommandText = "VACUUM INTO @dest";
                     cmd.Parameters.AddWithValue("@dest", dest);
