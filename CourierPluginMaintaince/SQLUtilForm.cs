@@ -396,11 +396,11 @@ namespace CourierPluginMaintaince
       // available.
       if (System.ComponentModel.LicenseManager.UsageMode == System.ComponentModel.LicenseUsageMode.Designtime) return;
 
-      openSQLBtn.Image = (Image)GenericArmGUI.iconsCache.getIcon("fileopen.png", 16);
-      saveSQLBtn.Image = (Image)GenericArmGUI.iconsCache.getIcon("filesave.png", 16);
-      execSQLBtn.Image = (Image)GenericArmGUI.iconsCache.getIcon("1rightarrow.png", 16);
-      ignoreErrorsBtn.Image = (Image)GenericArmGUI.iconsCache.getIcon("file_alert.png", 16);
-      utilBtn.Image = (Image)GenericArmGUI.iconsCache.getIcon("exec.png", 16);
+      openSQLBtn.Image = GenericArmGUI.iconsCache.getIcon("fileopen.png", 16);
+      saveSQLBtn.Image = GenericArmGUI.iconsCache.getIcon("filesave.png", 16);
+      execSQLBtn.Image = GenericArmGUI.iconsCache.getIcon("1rightarrow.png", 16);
+      ignoreErrorsBtn.Image = GenericArmGUI.iconsCache.getIcon("file_alert.png", 16);
+      utilBtn.Image = GenericArmGUI.iconsCache.getIcon("exec.png", 16);
 
       tableIcon = gui.getSmallIconIndex("package.png");
       columnIcon = gui.getSmallIconIndex("fulltext.png");
@@ -488,11 +488,11 @@ namespace CourierPluginMaintaince
       string path = Application.StartupPath + dsSep + "sql";
 
       utilBtn.DropDownItems.Add(new ToolStripSeparator());
-      SetMenuItem(path);
+      addScriptMenuItems(path);
 
       utilBtn.DropDownItems.Add(new ToolStripSeparator());
 
-      SetMenuItem(path + dsSep + dbType);
+      addScriptMenuItems(path + dsSep + dbType);
     }
 
     /// <summary>
@@ -511,7 +511,7 @@ namespace CourierPluginMaintaince
       Application.DoEvents();
     }
 
-    private void SetMenuItem(string path)
+    private void addScriptMenuItems(string path)
     {
       if (!Directory.Exists(path)) return;
       
@@ -520,15 +520,15 @@ namespace CourierPluginMaintaince
       //Перечисляем файлы в выбранной директории
       foreach (string curFile in files)
       {
-        FileInfo Fl = new FileInfo(curFile);
+        FileInfo fileInfo = new FileInfo(curFile);
         //если файл не имеет расширения ".sql" - пропускается
-        if (!Fl.Extension.ToLower().Equals(".sql"))
+        if (!fileInfo.Extension.ToLower().Equals(".sql"))
         {
           continue;
         }
 
         //создаём новую ToolStripMenuItem
-        ToolStripItem toolitem = new ToolStripMenuItem(Fl.Name.Substring(0, Fl.Name.Length - 4));
+        ToolStripItem toolitem = new ToolStripMenuItem(fileInfo.Name.Substring(0, fileInfo.Name.Length - 4));
         //присваиваем ToolStripMenuItem имя добавляемого скрипта
         toolitem.Tag = curFile;
         // Shares the handler with the built-in item; the Tag holds either the marker "DBVERSION"
@@ -556,7 +556,6 @@ namespace CourierPluginMaintaince
 
     private void openSQLBtn_Click(object sender, EventArgs e)
     {
-      CourierGUI gui = GenericArmGUI.getInstance() as CourierGUI;
       string file = gui.showOpenFileDlg("Выберите файл SQL-скрипта", "SQL-файлы|*.sql");
       if (string.IsNullOrEmpty(file))
       {
@@ -574,7 +573,6 @@ namespace CourierPluginMaintaince
 
     private void saveSQLBtn_Click(object sender, EventArgs e)
     {
-      CourierGUI gui = GenericArmGUI.getInstance() as CourierGUI;
       string file = gui.showSaveFileDlg("Выберите файл SQL-скрипта", "SQL-файлы|*.sql", "script.sql");
       if (string.IsNullOrEmpty(file))
       {

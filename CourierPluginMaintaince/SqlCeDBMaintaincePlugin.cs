@@ -65,11 +65,11 @@ namespace CourierPluginMaintaince
                 Directory.CreateDirectory("backup");
                 // A unique name looks like courier6_24-03-05_14-07-09.sdf; without it each backup
                 // overwrites backup/courier6.sdf.
-                String adNameDB = uniqueName ? "courier6_" + DateTime.Now.ToString("yy-MM-dd_HH-mm-ss") + ".sdf" : "courier6.sdf";
+                String backupName = uniqueName ? "courier6_" + DateTime.Now.ToString("yy-MM-dd_HH-mm-ss") + ".sdf" : "courier6.sdf";
                 // The source path is relative to the current directory while the target uses the
                 // startup folder, so both resolve to the same place only when they coincide.
-                File.Copy("courier6.sdf", Application.StartupPath + "/backup/" + adNameDB, true);
-                if (!silent) gui.showMessage("Создана резервная копия БД с именем " + adNameDB);
+                File.Copy("courier6.sdf", Application.StartupPath + "/backup/" + backupName, true);
+                if (!silent) gui.showMessage("Создана резервная копия БД с именем " + backupName);
                 result = true;
             } catch (Exception ex) {
                 gui.showErrorMessage("Ошибка создания резервной копии БД", ex);
