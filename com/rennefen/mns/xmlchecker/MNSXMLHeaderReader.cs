@@ -38,21 +38,20 @@ namespace com.rennefen.mns.xmlchecker
 			this.docPredst = "";
 			this.valueBuilder = new StringBuilder();
 			this.stopTag = "Файл";
-			this.formatCache = null;
 			this.currentDoc = null;
 			this.ignoreSPPDFErrors = false;
 			this.NDFL2011Mode = false;
 			this.formatCache = formatCache;
 			try
 			{
-				SAXParserFactory sAXParserFactory = SAXParserFactory.newInstance();
-				sAXParserFactory.setNamespaceAware(true);
+				SAXParserFactory parserFactory = SAXParserFactory.newInstance();
+				parserFactory.setNamespaceAware(true);
 				// External entities and DTD loading are turned off, so parsing a header never
 				// reads other files or the network.
-				sAXParserFactory.setFeature("http://xml.org/sax/features/external-general-entities", false);
-				sAXParserFactory.setFeature("http://xml.org/sax/features/external-parameter-entities", false);
-				sAXParserFactory.setFeature("http://apache.org/xml/features/nonvalidating/load-external-dtd", false);
-				this.saxParser = sAXParserFactory.newSAXParser();
+				parserFactory.setFeature("http://xml.org/sax/features/external-general-entities", false);
+				parserFactory.setFeature("http://xml.org/sax/features/external-parameter-entities", false);
+				parserFactory.setFeature("http://apache.org/xml/features/nonvalidating/load-external-dtd", false);
+				this.saxParser = parserFactory.newSAXParser();
 			}
 			catch (Exception ex)
 			{
@@ -61,7 +60,7 @@ namespace com.rennefen.mns.xmlchecker
 			}
 		}
 		
-		[MethodImpl(MethodImplOptions.NoInlining | MethodImplOptions.Synchronized)]
+		[MethodImpl(MethodImplOptions.Synchronized)]
 		public virtual bool parseHeaders(File file)
 		{
 			FileInputStream fileInputStream;
@@ -76,11 +75,10 @@ namespace com.rennefen.mns.xmlchecker
 			return this.parseHeaders(fileInputStream);
 		}
 		
-		[MethodImpl(MethodImplOptions.NoInlining | MethodImplOptions.Synchronized)]
+		[MethodImpl(MethodImplOptions.Synchronized)]
 		public virtual bool parseHeaders(byte[] content)
 		{
-			ByteArrayInputStream byteArrayInputStream = new ByteArrayInputStream(content);
-			return this.parseHeaders(byteArrayInputStream);
+			return this.parseHeaders(new ByteArrayInputStream(content));
 		}
 		
 		public virtual string getRootElement()
@@ -103,7 +101,7 @@ namespace com.rennefen.mns.xmlchecker
 			return this.formatVersionAttr;
 		}
 		
-		[MethodImpl(MethodImplOptions.NoInlining | MethodImplOptions.Synchronized)]
+		[MethodImpl(MethodImplOptions.Synchronized)]
 		public virtual bool parseHeaders(InputStream inputStream)
 		{
 			if (this.saxParser == null)
@@ -176,7 +174,6 @@ namespace com.rennefen.mns.xmlchecker
 			return true;
 		}
 		
-		[MethodImpl(MethodImplOptions.NoInlining)]
 		protected internal static string getAttrValue(Attributes attrs, string attrName)
 		{
 			// A missing attribute is returned as "", so the callers can concatenate and compare
@@ -189,7 +186,6 @@ namespace com.rennefen.mns.xmlchecker
 			return text;
 		}
 		
-		[MethodImpl(MethodImplOptions.NoInlining)]
 		public virtual void guessSchemaName(string knd, Date start, Date end)
 		{
 			// The end date is passed for both bounds, so the lookup matches formats that are valid
@@ -226,8 +222,7 @@ namespace com.rennefen.mns.xmlchecker
 						return;
 					}
 					SimpleDateFormat simpleDateFormat = new SimpleDateFormat("dd.MM.yyyy");
-					string message = "Не удалось найти схему для документа КНД " + knd + " и периодом отчетности с " + simpleDateFormat.format(start) + " по " + simpleDateFormat.format(end) + ".";
-					throw new SAXException(message);
+					throw new SAXException("Не удалось найти схему для документа КНД " + knd + " и периодом отчетности с " + simpleDateFormat.format(start) + " по " + simpleDateFormat.format(end) + ".");
 				}
 			}
 			else
@@ -237,12 +232,10 @@ namespace com.rennefen.mns.xmlchecker
 					return;
 				}
 				SimpleDateFormat simpleDateFormat = new SimpleDateFormat("dd.MM.yyyy");
-				string message2 = "Не удалось найти схему для документа КНД " + knd + " и периодом отчетности с " + simpleDateFormat.format(start) + " по " + simpleDateFormat.format(end);
-				throw new SAXException(message2);
+				throw new SAXException("Не удалось найти схему для документа КНД " + knd + " и периодом отчетности с " + simpleDateFormat.format(start) + " по " + simpleDateFormat.format(end));
 			}
 		}
 		
-		[MethodImpl(MethodImplOptions.NoInlining)]
 		public override void startElement(string namespaceURI, string sName, string qName, Attributes attrs)
 		{
 			string text;
@@ -397,20 +390,20 @@ namespace com.rennefen.mns.xmlchecker
 					// RuntimeException, which the outer catch wraps in a SAXException.
 					if (this.knd != null && this.knd.Length != 0 && ((this.formatVersionAttr.Equals("") || this.formatVersionAttr.StartsWith("5")) && this.defaultSchemaFileName.Length == 0))
 					{
-						MNSXML40DocHeader mNSXML40DocHeader = new MNSXML40DocHeader();
-						mNSXML40DocHeader.setDocParams(attrs);
+						MNSXML40DocHeader docHeader = new MNSXML40DocHeader();
+						docHeader.setDocParams(attrs);
 						int year;
 						try
 						{
-							year = Integer.parseInt(mNSXML40DocHeader.periodYear);
+							year = Integer.parseInt(docHeader.periodYear);
 						}
 						catch (Exception)
 						{
-							throw new RuntimeException("Ошибка в годе отчетного периода [" + mNSXML40DocHeader.periodYear + "] (должен быть целым числом)");
+							throw new RuntimeException("Ошибка в годе отчетного периода [" + docHeader.periodYear + "] (должен быть целым числом)");
 						}
-						Date periodStart = MNSPeriodHelper.getPeriodStart(mNSXML40DocHeader.getPeriodNum(), mNSXML40DocHeader.getPeriodType(), year);
-						Date periodEnd = MNSPeriodHelper.getPeriodEnd(mNSXML40DocHeader.getPeriodNum(), mNSXML40DocHeader.getPeriodType(), year);
-						this.currentDoc = mNSXML40DocHeader;
+						Date periodStart = MNSPeriodHelper.getPeriodStart(docHeader.getPeriodNum(), docHeader.getPeriodType(), year);
+						Date periodEnd = MNSPeriodHelper.getPeriodEnd(docHeader.getPeriodNum(), docHeader.getPeriodType(), year);
+						this.currentDoc = docHeader;
 						this.guessSchemaName(this.knd, periodStart, periodEnd);
 						// For this form code the header continues into the НДФЛ3 element, which
 						// supplies the correction number and tax office, so parsing stops there
@@ -452,10 +445,10 @@ namespace com.rennefen.mns.xmlchecker
 						// null.
 						this.currentDoc.setCorrNum(Integer.parseInt(this.corrNum) + 1);
 					}
-					string text2 = attrs.getValue("КодНО");
-					if (text2 != null)
+					text = attrs.getValue("КодНО");
+					if (text != null)
 					{
-						this.taxcode = text2;
+						this.taxcode = text;
 					}
 				}
 				else if (sName.Equals("ФИО") && this.stopTag.Equals("NEXTTAG"))
@@ -473,8 +466,7 @@ namespace com.rennefen.mns.xmlchecker
 					throw;
 				}
 				StackTraceElement[] stackTrace = cause.getStackTrace();
-				string message2 = "Ошибка при разборе реквизита (открытие тэга) " + sName + ": " + cause.getMessage() + " в " + stackTrace[0].toString();
-				throw new SAXException(message2, cause);
+				throw new SAXException("Ошибка при разборе реквизита (открытие тэга) " + sName + ": " + cause.getMessage() + " в " + stackTrace[0].toString(), cause);
 			}
 			// Once the signer tag is seen, stopTag becomes "NEXTTAG", so the very next opening
 			// element of any name ends the parse. That is also the only window in which the ФИО
@@ -509,7 +501,6 @@ namespace com.rennefen.mns.xmlchecker
 			}
 		}
 		
-		[MethodImpl(MethodImplOptions.NoInlining)]
 		public override void characters(char[] buf, int offset, int len)
 		{
 			this.valueBuilder.append(buf, offset, len);
@@ -524,7 +515,6 @@ namespace com.rennefen.mns.xmlchecker
 			throw e;
 		}
 		
-		[MethodImpl(MethodImplOptions.NoInlining)]
 		public override void endElement(string namespaceURI, string sName, string qName)
 		{
 			string text;
@@ -604,8 +594,7 @@ namespace com.rennefen.mns.xmlchecker
 					throw new SAXException(STOPPED_OK);
 				}
 				StackTraceElement[] stackTrace = cause.getStackTrace();
-				string message3 = "Ошибка при разборе реквизита (закрытие тэга) " + sName + ": " + cause.getMessage() + " в " + stackTrace[0].toString();
-				throw new SAXException(message3, cause);
+				throw new SAXException("Ошибка при разборе реквизита (закрытие тэга) " + sName + ": " + cause.getMessage() + " в " + stackTrace[0].toString(), cause);
 			}
 		}
 		
